@@ -40,6 +40,6 @@ public class CameraFollow : MonoBehaviour {
 	}
 
 	private void smoothMove (Vector3 _fromPosition, Vector3 _targetPosition) {
-		transform.position = Vector3.SmoothDamp (_fromPosition, _targetPosition, ref _velocityCanSmooth, _canSmoothDamptime);
+		transform.position = Vector3.SmoothDamp (_fromPosition, _targetPosition, ref _velocityCanSmooth, _smoothing);
 	}
 }

@@ -416,6 +416,9 @@ public class CharacterController : MonoBehaviour {
 
 		//cross product of the move direction and the root direction
 		Vector3 axisSign = Vector3.Cross (moveDirection, _rootDirection);
+
+		//the angle between the root and the move direction, signed by the side of the cross product
+		_directionOut = Vector3.Angle (_rootDirection, moveDirection) / 180f * (axisSign.y >= 0 ? -1f : 1f) * this._directionSpeed;
 	}
 
 	/**
