@@ -15,16 +15,16 @@ using Xunit;
  */
 
 public class JobTests {
-	private static readonly string[] _holdStickUp = { "touch", "frames 1", "drag 0 200", "frames 1" };
+	private const string _holdStickUp = "touch; frames 1; drag 0 200; frames 1; ";
 
-	/** runs the commands on a fresh scene and returns all that it printed */
-	private static string run (params string[] commands) {
+	/** runs the commands, split at ';', on a fresh scene and returns all that it printed */
+	private static string run (string commands) {
 		StringWriter output = new StringWriter ();
 		TextWriter console = Console.Out;
 		Console.SetOut (output);
 		try {
 			Scene scene = new Scene ();
-			foreach (string command in commands) {
+			foreach (string command in commands.Split ("; ")) {
 				string line = scene.run (command);
 				if (line != null) {
 					output.WriteLine (line);
@@ -52,13 +52,13 @@ public class JobTests {
 
 	[Fact]
 	public void stickSkipsThePressFrameThenFollowsTheFingerAndResetsOnRelease () {
-		string output = run ("touch", "drag 30 0", "frames 1", "drag 30 0", "frames 1", "release", "frames 1");
+		string output = run ("touch; drag 30 0; frames 1; drag 30 0; frames 1; release; frames 1");
 		Assert.Equal (new[] { "(0.00, 0.00)", "(0.42, 0.00)", "(0.00, 0.00)" }, values (output, "stick"));
 	}
 
 	[Fact]
 	public void stickIsClampedAtTheRingKeepingItsDirection () {
-		Assert.Equal ("(0.60, 0.80)", values (run ("touch", "frames 1", "drag 300 400", "frames 1"), "stick").Last ());
+		Assert.Equal ("(0.60, 0.80)", values (run ("touch; frames 1; drag 300 400; frames 1"), "stick").Last ());
 	}
 
 	[Fact]
@@ -71,7 +71,7 @@ public class JobTests {
 
 	[Fact]
 	public void locomotionSetsSpeedAndDirectionAndTurnsTowardTheStick () {
-		string output = run ("touch", "frames 1", "drag 30 0", "frames 5");
+		string output = run ("touch; frames 1; drag 30 0; frames 5");
 		Assert.Equal (0.18f, last (output, "Speed"), 2);
 		Assert.True (last (output, "Direction") > 0);
 		Assert.InRange (last (output, "yaw"), 1, 89);
@@ -79,13 +79,13 @@ public class JobTests {
 
 	[Fact]
 	public void directionIsNegativeToTheLeftAndNoneStraightAhead () {
-		Assert.True (last (run ("touch", "frames 1", "drag -30 0", "frames 5"), "Direction") < 0);
-		Assert.Equal (0, last (run ("touch", "frames 1", "drag 0 30", "frames 5"), "Direction"), 2);
+		Assert.True (last (run ("touch; frames 1; drag -30 0; frames 5"), "Direction") < 0);
+		Assert.Equal (0, last (run ("touch; frames 1; drag 0 30; frames 5"), "Direction"), 2);
 	}
 
 	[Fact]
 	public void groundCheckAndExtraGravityOnlyInTheAir () {
-		string output = run ("goto 0 3 0", "frames 2", "goto 0 0 0", "frames 1");
+		string output = run ("goto 0 3 0; frames 2; goto 0 0 0; frames 1");
 		Assert.Equal (new[] { "False", "True" }, values (output, "Grounded"));
 		Assert.Equal (new[] { "3.50", "0.50" }, values (output, "Ground Distance"));
 		Assert.Equal (new[] { "(0.00, -0.39, 0.00)", "(0.00, -0.39, 0.00)" }, values (output, "velocity"));
@@ -93,7 +93,7 @@ public class JobTests {
 
 	[Fact]
 	public void crouchTogglesTheColliders () {
-		string output = run ("key C", "frames 1", "key C", "frames 1");
+		string output = run ("key C; frames 1; key C; frames 1");
 		Assert.Equal (new[] { "True", "False" }, values (output, "Crouch"));
 		Assert.Equal (new[] { "True", "False" }, values (output, "crouching"));
 		Assert.Equal (new[] { "False", "True" }, values (output, "standing"));
@@ -101,13 +101,13 @@ public class JobTests {
 
 	[Fact]
 	public void crouchCannotStandUpInsideThePipeDomain () {
-		string output = run ("goto 41.5 0 1.5", "key C", "frames 1", "key C", "frames 1", "goto 0 0 0", "frames 1", "key C", "frames 1");
+		string output = run ("goto 41.5 0 1.5; key C; frames 1; key C; frames 1; goto 0 0 0; frames 1; key C; frames 1");
 		Assert.Equal (new[] { "True", "True", "True", "False" }, values (output, "Crouch"));
 	}
 
 	[Fact]
 	public void jumpRisesThenMovesForward () {
-		string output = run (_holdStickUp.Concat (new[] { "key Space", "play Jump 0.5", "frames 1", "play \"Jump Move\" 0.9", "frames 1" }).ToArray ());
+		string output = run (_holdStickUp + "key Space; play Jump 0.5; frames 1; play \"Jump Move\" 0.9; frames 1");
 		Assert.Equal (new[] { "False", "False", "True", "True" }, values (output, "Jump"));
 		Assert.Equal (new[] { "(0.00, 0.00, 0.00)", "(0.00, 0.00, 0.00)", "(0.00, 0.06, 0.00)", "(0.00, 0.06, 0.16)" }, values (output, "position"));
 		Assert.Equal ("(0.00, 3.00, 0.00)", values (output, "velocity").Last ());
@@ -115,8 +115,7 @@ public class JobTests {
 
 	[Fact]
 	public void vaultPlaysItsSoundAndMatchesTheBoxTop () {
-		string output = run ("goto 10 0 0", "frames 2", "key F", "frames 1", "play Vaulting.Vault 0.2", "frames 1",
-			"play Vaulting.Vault 0.95", "frames 1", "event vaultDone", "frames 1");
+		string output = run ("goto 10 0 0; frames 2; key F; frames 1; play Vaulting.Vault 0.2; frames 1; play Vaulting.Vault 0.95; frames 1; event vaultDone; frames 1");
 		Assert.Equal (1, count (output, "sound: vault"));
 		Assert.Equal (new[] { "False", "True", "True", "True", "False" }, values (output, "Vault"));
 		Assert.Equal (new[] { "False", "False", "True", "False", "False" }, values (output, "kinematic"));
@@ -125,14 +124,14 @@ public class JobTests {
 
 	[Fact]
 	public void vaultOutOfRangeDoesNothing () {
-		string output = run ("goto 10 0 -0.8", "frames 2", "key F", "frames 1");
+		string output = run ("goto 10 0 -0.8; frames 2; key F; frames 1");
 		Assert.Equal (0, count (output, "sound:"));
 		Assert.Equal ("False", values (output, "Vault").Last ());
 	}
 
 	[Fact]
 	public void climbPlaysItsSoundAndMatchesTheBoxTop () {
-		string output = run ("goto 20 0 0", "frames 2", "key F", "frames 1", "play \"Climbing.Climb Up\" 0.95", "frames 1", "event climbJumpDone", "frames 1");
+		string output = run ("goto 20 0 0; frames 2; key F; frames 1; play \"Climbing.Climb Up\" 0.95; frames 1; event climbJumpDone; frames 1");
 		Assert.Equal (1, count (output, "sound: vault"));
 		Assert.Equal (new[] { "False", "True", "True", "False" }, values (output, "Climb"));
 		Assert.Equal ("(20.00, 2.00, 1.00)", values (output, "position").Last ());
@@ -140,9 +139,8 @@ public class JobTests {
 
 	[Fact]
 	public void ladderMountsClimbsAndDismountsAtTheTop () {
-		string output = run (new[] { "goto 30 0 0", "frames 1", "key F", "frames 1", "play \"Ladder Climbing.Ladder Mount\" 0.9", "frames 1",
-			"play \"Ladder Climbing.Climb\" 0" }.Concat (_holdStickUp).Concat (new[] { "frames 1", "goto 30 4.5 0", "frames 1",
-			"play \"Ladder Climbing.Exit Ladder Top\" 0.95", "frames 1", "event exitLadder", "frames 1" }).ToArray ());
+		string output = run ("goto 30 0 0; frames 1; key F; frames 1; play \"Ladder Climbing.Ladder Mount\" 0.9; frames 1; play \"Ladder Climbing.Climb\" 0; "
+			+ _holdStickUp + "frames 1; goto 30 4.5 0; frames 1; play \"Ladder Climbing.Exit Ladder Top\" 0.95; frames 1; event exitLadder; frames 1");
 		Assert.Equal (1, count (output, "sound: vault"));
 		Assert.Equal (new[] { "False", "True", "True", "True", "True", "True", "False", "False", "False" }, values (output, "Mount Ladder"));
 		Assert.Equal ("(30.00, 0.50, 0.50)", values (output, "position") [2]);
@@ -154,8 +152,8 @@ public class JobTests {
 
 	[Fact]
 	public void ladderClimbNeedsHalfTheStickAndAutoDismountsNearTheGround () {
-		string output = run ("goto 30 0 0", "frames 1", "key F", "frames 1", "goto 30 0.5 0", "touch", "frames 1", "drag 0 -30", "frames 2",
-			"drag 0 -200", "frames 2", "goto 30 0.1 0", "frames 1", "play \"Ladder Climbing.Exit Ladder Bottom\" 0.95", "release", "frames 1", "event mountStatus", "frames 1");
+		string output = run ("goto 30 0 0; frames 1; key F; frames 1; goto 30 0.5 0; touch; frames 1; drag 0 -30; frames 2; drag 0 -200; frames 2; "
+			+ "goto 30 0.1 0; frames 1; play \"Ladder Climbing.Exit Ladder Bottom\" 0.95; release; frames 1; event mountStatus; frames 1");
 		Assert.Equal (new[] { "0.00", "0.00", "0.00", "0.00", "-1.00", "-1.00", "0.00", "0.00" }, values (output, "Ladder Climb"));
 		Assert.Equal (new[] { "False", "False", "False", "False", "False", "True", "False", "False" }, values (output, "Auto Dismount"));
 		Assert.Equal (new[] { "(30.00, 0.00, -1.00)", "(30.00, 0.00, -1.00)" }, values (output, "position").Skip (6));
@@ -164,11 +162,10 @@ public class JobTests {
 
 	[Fact]
 	public void pipeMountsSwitchesAndDismounts () {
-		string output = run ("goto 40 0 0", "frames 1", "key F", "frames 1", "play \"Pipe Climbing.Pipe Mount\" 0.95", "frames 1",
-			"event mountedOnPipe", "play \"Pipe Climbing.Climb\" 0", "goto 40 5 0", "frames 1", "play \"Switch Horizontal\" 0.9",
-			"event SwitchToHorizontal", "frames 1", "play \"Switch Vertical\" 0.9", "frames 1", "event SwitchToVertical",
-			"play \"Pipe Climbing.Climb\" 0", "touch", "frames 1", "drag 0 -200", "frames 1", "goto 40 0.5 0", "frames 1",
-			"play \"Pipe Bottom Dismount\" 0.95", "frames 1", "event PipeDismounted", "frames 1");
+		string output = run ("goto 40 0 0; frames 1; key F; frames 1; play \"Pipe Climbing.Pipe Mount\" 0.95; frames 1; event mountedOnPipe; "
+			+ "play \"Pipe Climbing.Climb\" 0; goto 40 5 0; frames 1; play \"Switch Horizontal\" 0.9; event SwitchToHorizontal; frames 1; "
+			+ "play \"Switch Vertical\" 0.9; frames 1; event SwitchToVertical; play \"Pipe Climbing.Climb\" 0; touch; frames 1; drag 0 -200; frames 1; "
+			+ "goto 40 0.5 0; frames 1; play \"Pipe Bottom Dismount\" 0.95; frames 1; event PipeDismounted; frames 1");
 		Assert.Equal (new[] { "False", "True", "True", "False" }, values (output, "Pipe Mount").Take (4));
 		Assert.Equal (new[] { "False", "False", "False", "True" }, values (output, "SwitchHorizontal").Take (4));
 		Assert.Equal (new[] { "False", "False", "False", "False", "True" }, values (output, "SwitchVertical").Take (5));
@@ -181,22 +178,22 @@ public class JobTests {
 
 	[Fact]
 	public void footstepsFollowTheStepRuleSlowerWhenCrouched () {
-		Assert.Equal (9, count (run (_holdStickUp.Append ("frames 30").ToArray ()), "sound: footstep"));
-		Assert.Equal (6, count (run (new[] { "key C" }.Concat (_holdStickUp).Append ("frames 30").ToArray ()), "sound: footstep"));
+		Assert.Equal (9, count (run (_holdStickUp + "frames 30"), "sound: footstep"));
+		Assert.Equal (6, count (run ("key C; " + _holdStickUp + "frames 30"), "sound: footstep"));
 	}
 
 	[Fact]
 	public void noFootstepsWhileStillActingSwimmingOrAirborne () {
 		Assert.Equal (0, count (run ("frames 30"), "footstep"));
-		Assert.Equal (0, count (run (new[] { "goto 10 0 0", "frames 2", "key F" }.Concat (_holdStickUp).Append ("frames 30").ToArray ()), "footstep"));
-		Assert.Equal (0, count (run (new[] { "goto 50 0 0" }.Concat (_holdStickUp).Append ("frames 30").ToArray ()), "footstep"));
-		Assert.Equal (0, count (run (new[] { "goto 0 3 0" }.Concat (_holdStickUp).Append ("frames 30").ToArray ()), "footstep"));
+		Assert.Equal (0, count (run ("goto 10 0 0; frames 2; key F; " + _holdStickUp + "frames 30"), "footstep"));
+		Assert.Equal (0, count (run ("goto 50 0 0; " + _holdStickUp + "frames 30"), "footstep"));
+		Assert.Equal (0, count (run ("goto 0 3 0; " + _holdStickUp + "frames 30"), "footstep"));
 	}
 
 	[Fact]
 	public void swimStrokesSplashAndClimbingOutEndsSwimming () {
-		string output = run ("goto 50 0 2.2", "frames 2", "event OnSwimLeft", "event OnSwimRight", "key F", "frames 1",
-			"play \"Climbing.Climb Up\" 0.95", "frames 1", "event climbJumpDone", "play Idle 0", "frames 1");
+		string output = run ("goto 50 0 2.2; frames 2; event OnSwimLeft; event OnSwimRight; key F; frames 1; "
+			+ "play \"Climbing.Climb Up\" 0.95; frames 1; event climbJumpDone; play Idle 0; frames 1");
 		Assert.Contains ("particles: Splash Left\nsound: swim\nparticles: Splash Right\nsound: swim\n", output);
 		Assert.Equal (new[] { "True", "True", "True", "False" }, values (output, "Swim"));
 		Assert.Equal (new[] { "True", "True", "True", "False" }, values (output, "swimming"));
@@ -205,6 +202,6 @@ public class JobTests {
 
 	[Fact]
 	public void cameraEasesBehindAndAboveTheTarget () {
-		Assert.Equal (new[] { "(0.00, 4.99, -7.97)", "(0.00, 3.50, -4.00)" }, values (run ("frames 1", "frames 300"), "camera"));
+		Assert.Equal (new[] { "(0.00, 4.99, -7.97)", "(0.00, 3.50, -4.00)" }, values (run ("frames 1; frames 300"), "camera"));
 	}
 }

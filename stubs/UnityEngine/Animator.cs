@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum AvatarTarget { Root, Body, LeftFoot, RightFoot, LeftHand, RightHand }
+	public enum AvatarTarget { Root, LeftHand, RightHand }
 
 	public struct MatchTargetWeightMask {
 		public Vector3 positionXYZWeight;

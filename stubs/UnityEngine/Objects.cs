@@ -166,9 +166,7 @@ namespace UnityEngine {
 	public class HideInInspector : Attribute {}
 
 	public class RangeAttribute : Attribute {
-		public readonly float min, max;
-
-		public RangeAttribute (float min, float max) { this.min = min; this.max = max; }
+		public RangeAttribute (float min, float max) {}	//the inspector's slider: nothing shows it here
 	}
 }
 
