@@ -26,6 +26,8 @@ public class Scene {
 	private Collider _standingCollider;
 	private Collider _crouchingCollider;
 	private GameObject _swimming;
+	private float _frameTime = 0.02f;	//the rendered frame's time: `rate` sets it
+	private float _fixedTime;	//the time the physics steps are behind the frames
 
 	public Scene () {
 		SceneManager.LoadScene ("Main");
@@ -112,6 +114,13 @@ public class Scene {
 			case "event":
 				this._player.SendMessage (words [1]);
 				return null;
+			case "rate":
+				float frameTime = 1f / float.Parse (words [1]);
+				if (!(frameTime > 0) || float.IsInfinity (frameTime)) {
+					return "error: the rate must be above 0 frames a second";
+				}
+				this._frameTime = frameTime;
+				return null;
 			case "frames":
 				for (int frame = int.Parse (words [1]); frame > 0; frame--) {
 					this.frame ();
@@ -125,16 +134,21 @@ public class Scene {
 		}
 	}
 
+	/** as many physics steps as the frame's time holds, each with its trigger messages, then one Update */
 	private void frame () {
-		send ("FixedUpdate");
-		foreach (Collider trigger in this._triggers) {
-			if (trigger.bounds.Contains (this._player.transform.position)) {
-				this._inside.Add (trigger);
-				this._player.SendMessage ("OnTriggerStay", trigger);
-			} else if (this._inside.Remove (trigger)) {
-				this._player.SendMessage ("OnTriggerExit", trigger);
+		Time.deltaTime = Time.fixedDeltaTime;	//inside FixedUpdate, deltaTime is the physics step
+		for (this._fixedTime += this._frameTime; this._fixedTime >= Time.fixedDeltaTime; this._fixedTime -= Time.fixedDeltaTime) {
+			send ("FixedUpdate");
+			foreach (Collider trigger in this._triggers) {
+				if (trigger.bounds.Contains (this._player.transform.position)) {
+					this._inside.Add (trigger);
+					this._player.SendMessage ("OnTriggerStay", trigger);
+				} else if (this._inside.Remove (trigger)) {
+					this._player.SendMessage ("OnTriggerExit", trigger);
+				}
 			}
 		}
+		Time.deltaTime = this._frameTime;
 		send ("Update");
 		send ("LateUpdate");
 		Input.keysDown.Clear ();

@@ -89,6 +89,8 @@ public class JobTests {
 		Assert.Equal (new[] { "False", "True" }, values (output, "Grounded"));
 		Assert.Equal (new[] { "3.50", "0.50" }, values (output, "Ground Distance"));
 		Assert.Equal (new[] { "(0.00, -0.39, 0.00)", "(0.00, -0.39, 0.00)" }, values (output, "velocity"));
+		//the same time at twice the frame rate gains the same speed
+		Assert.Equal ("(0.00, -0.39, 0.00)", values (run ("rate 100; goto 0 3 0; frames 4"), "velocity").Last ());
 	}
 
 	[Fact]
@@ -111,6 +113,9 @@ public class JobTests {
 		Assert.Equal (new[] { "False", "False", "True", "True" }, values (output, "Jump"));
 		Assert.Equal (new[] { "(0.00, 0.00, 0.00)", "(0.00, 0.00, 0.00)", "(0.00, 0.06, 0.00)", "(0.00, 0.06, 0.16)" }, values (output, "position"));
 		Assert.Equal ("(0.00, 3.00, 0.00)", values (output, "velocity").Last ());
+		//the same time at twice the frame rate rises and travels as far
+		string doubled = run ("rate 100; " + _holdStickUp + "key Space; play Jump 0.5; frames 2; play \"Jump Move\" 0.9; frames 2");
+		Assert.Equal ("(0.00, 0.06, 0.16)", values (doubled, "position").Last ());
 	}
 
 	[Fact]

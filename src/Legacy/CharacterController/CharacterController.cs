@@ -144,27 +144,27 @@ public class CharacterController : MonoBehaviour {
 		if (currentStateInfo.IsName ("Jump")) {
 			if (currentStateInfo.normalizedTime < 0.85f) {
 				this._localRigidBody.velocity = new Vector3 (this._localRigidBody.velocity.x, this._jumpForce, this._localRigidBody.velocity.z);
-				this.transform.position = this.transform.position + this.transform.up * (this._jumpForce * Time.fixedDeltaTime);
+				this.transform.position = this.transform.position + this.transform.up * (this._jumpForce * Time.deltaTime);
 			}
 
 			if (currentStateInfo.normalizedTime > 0.65f) {
-				this.transform.position = this.transform.position + this.transform.forward * (8 * this._speed * Time.fixedDeltaTime);
+				this.transform.position = this.transform.position + this.transform.forward * (8 * this._speed * Time.deltaTime);
 			}
 		}
 
 		if (currentStateInfo.IsName ("Jump Move")) {
 			if (currentStateInfo.normalizedTime < 0.85f) {
 				this._localRigidBody.velocity = new Vector3 (this._localRigidBody.velocity.x, this._jumpForce, this._localRigidBody.velocity.z);
-				this.transform.position = this.transform.position + this.transform.up * (this._jumpForce * Time.fixedDeltaTime);
+				this.transform.position = this.transform.position + this.transform.up * (this._jumpForce * Time.deltaTime);
 			}
 
 			if (currentStateInfo.normalizedTime >= 0.65f) {
-				this.transform.position = this.transform.position + this.transform.forward * (8 * this._speed * Time.fixedDeltaTime);
+				this.transform.position = this.transform.position + this.transform.forward * (8 * this._speed * Time.deltaTime);
 			}
 		}
 
 		if (currentStateInfo.IsName ("Airborne.Jump Falling")) {
-			this.transform.position = this.transform.position + this.transform.forward * (8 * this._speed * Time.fixedDeltaTime);
+			this.transform.position = this.transform.position + this.transform.forward * (8 * this._speed * Time.deltaTime);
 		}
 	}
 
@@ -240,7 +240,7 @@ public class CharacterController : MonoBehaviour {
 		if(!this._localAnimator.GetBool (AnimatorHashes._grounded)) {
 			//we add our own gravity calculation to the rigidbody to make the animation more realistic when he's in the air
 			Vector3 extraGravityForce = Physics.gravity * this._gravityMultiplier - Physics.gravity;
-			this._localRigidBody.AddForce (extraGravityForce);
+			this._localRigidBody.AddForce (extraGravityForce * (Time.deltaTime / Time.fixedDeltaTime));	//Update runs once a frame: scaled to one force a physics step
 		}
 	}
 
