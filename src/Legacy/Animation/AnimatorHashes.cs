@@ -12,7 +12,7 @@ public class AnimatorHashes : MonoBehaviour {
 	public static int _speedParameter;
 	public static int _locomotionHash;
 	public static int _crouchingParameter;
-	public static int _valut;
+	public static int _vault;
 	public static int _climb;
 	public static int _jump;
 	public static int _grounded;
@@ -33,7 +33,7 @@ public class AnimatorHashes : MonoBehaviour {
 		_speedParameter = Animator.StringToHash ("Speed");
 		_locomotionHash = Animator.StringToHash ("Base Layer.Standing Locomotion");
 		_crouchingParameter = Animator.StringToHash ("Crouch");
-		_valut = Animator.StringToHash ("Vault");
+		_vault = Animator.StringToHash ("Vault");
 		_climb = Animator.StringToHash ("Climb");
 		_jump = Animator.StringToHash ("Jump");
 		_grounded = Animator.StringToHash ("Grounded");

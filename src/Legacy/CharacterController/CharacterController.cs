@@ -450,7 +450,7 @@ public class CharacterController : MonoBehaviour {
 			//for vaulting
 			if (this._currentAction == Actions.Vault) {
 				this._doingAction = true;
-				this._localAnimator.SetBool (AnimatorHashes._valut, this._doingAction);
+				this._localAnimator.SetBool (AnimatorHashes._vault, this._doingAction);
 				this._localPlayerAudioManagerInstance.playActionSound(PlayerAudioManager.Actions.Vault);
 			} 
 			// for climb/jump
@@ -486,7 +486,7 @@ public class CharacterController : MonoBehaviour {
 	public void vaultDone () {
 		_doingAction = false;
 		this._acting = false;
-		this._localAnimator.SetBool (AnimatorHashes._valut, this._doingAction);
+		this._localAnimator.SetBool (AnimatorHashes._vault, this._doingAction);
 	}
 		
 	public void ladderMounted () {
