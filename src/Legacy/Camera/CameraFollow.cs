@@ -17,8 +17,8 @@ public class CameraFollow : MonoBehaviour {
 
 	private Vector3 _targetPosition;
 	private Vector3 _lookDirection;
-	private Vector3 _velocityCanSmooth;
-	private float _canSmoothDamptime;
+	private Vector3 _velocityCamSmooth;
+	private float _camSmoothDampTime;
 
 	// Use this for initialization
 	void Start () {
@@ -40,6 +40,6 @@ public class CameraFollow : MonoBehaviour {
 	}
 
 	private void smoothMove (Vector3 _fromPosition, Vector3 _targetPosition) {
-		transform.position = Vector3.SmoothDamp (_fromPosition, _targetPosition, ref _velocityCanSmooth, _smoothing);
+		transform.position = Vector3.SmoothDamp (_fromPosition, _targetPosition, ref _velocityCamSmooth, _smoothing);
 	}
 }
