@@ -175,7 +175,7 @@ public class CharacterController : MonoBehaviour {
 	 * within the fixed update method
 	 * */
 	private void processControlInputs () {
-		if ((bool)_localAnimator) {
+		if (_localAnimator) {
 			this.touchInput (); //handle mannual input (joystick control)
 			if (this._ladderMount || this._pipeMount) {
 				//ladder climbing handling.
