@@ -10,8 +10,8 @@ using Xunit;
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
 /**
- * One test a job of shared/jobs.md, through the start's own scene and frame loop,
- * then the rules and branches those jobs rest on
+ * One test for each thing the character does, through the start's own scene and frame loop,
+ * then the rules and branches it rests on
  */
 
 public class JobTests {
